@@ -119,7 +119,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             level = names.Length - 1;
-            vSyncCount = 1;
+            vSyncCount = 0;
         }
     }
 
