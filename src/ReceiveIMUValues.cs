@@ -65,9 +65,10 @@ public class ReceiveIMUValues : MonoBehaviour
         SliderX.minValue = SliderY.minValue = SliderZ.minValue = -180f;
         SliderX.maxValue = SliderY.maxValue = SliderZ.maxValue = 180f;
 
-        SliderX.value = rotationOffset.x;
-        SliderY.value = rotationOffset.y;
-        SliderZ.value = rotationOffset.z;
+        Vector3 offset = rotationOffset;
+        SliderX.value = offset.x;
+        SliderY.value = offset.y;
+        SliderZ.value = offset.z;
 
         SliderX.onValueChanged.AddListener(_ => UpdateRotation());
         SliderY.onValueChanged.AddListener(_ => UpdateRotation());
@@ -102,9 +103,10 @@ public class ReceiveIMUValues : MonoBehaviour
         transform.parent.localRotation = Quaternion.Euler(rotationOffset);
 
         // Step 6: Update UI to reflect the change
-        SliderX.value = rotationOffset.x;
-        SliderY.value = rotationOffset.y;
-        SliderZ.value = rotationOffset.z;
+        Vector3 offset = rotationOffset;
+        SliderX.value = Mathf.DeltaAngle(0f, offset.x);
+        SliderY.value = Mathf.DeltaAngle(0f, offset.y);
+        SliderZ.value = Mathf.DeltaAngle(0f, offset.z);
         UpdateSliderText();
 
         Debug.Log("Auto-aligned: Z to camera-left, X to camera-up.");
@@ -143,7 +145,8 @@ public class ReceiveIMUValues : MonoBehaviour
             else
             {
                 // Hold the last valid rotation
-                transform.localRotation = Quaternion.Lerp(transform.localRotation, previousRotation, Time.deltaTime * speedFactor);
+                HandleInvalidData();
+                return;
             }
 
             transform.parent.eulerAngles = rotationOffset;

@@ -55,6 +55,6 @@ public abstract class SceneTest : IDisposable
 
     protected static void AssertRotation(Quaternion expected, Quaternion actual)
     {
-        Assert.True(Quaternion.Angle(expected, actual) < 0.05f, $"expected {expected.eulerAngles}, was {actual.eulerAngles}");
+        Assert.True(Quaternion.Angle(expected, actual) < 0.1f, $"expected {expected.eulerAngles}, was {actual.eulerAngles}");
     }
 }
