@@ -83,11 +83,12 @@ public class PresentationTests : SceneTest
     [Fact]
     public void HideFadesBackInReverseThenRestoresAndToggleFollowsTheXrayLayer()
     {
-        BuildDirector("Midsole_Main_low_Poly", "Laces");
+        BuildDirector("Tread_Main_Back_Low_Poly", "Laces");
 
         director.ToggleXrayMode();
         Frames(8);
         Assert.Equal((0f, 0.85f, 0.55f), Alphas());
+        Assert.Equal(new[] { "Tread_Main_Back_Low_Poly" }, Highlighted());
 
         director.ToggleXrayMode();
         Frames(1);
