@@ -16,9 +16,7 @@ namespace SimpleFileBrowser
 
         public enum PickMode
         {
-            Files,
-            Folders,
-            FilesAndFolders
+            Files
         }
 
         public class Filter

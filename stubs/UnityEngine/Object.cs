@@ -192,8 +192,7 @@ namespace UnityEngine
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {
-            Quaternion turn = Quaternion.AngleAxis(angle, axis);
-            rotation = relativeTo == Space.World ? turn * rotation : rotation * turn;
+            rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
     }
 
@@ -203,8 +202,7 @@ namespace UnityEngine
 
     public enum Space
     {
-        World,
-        Self
+        World
     }
 
     public class Behaviour : Component

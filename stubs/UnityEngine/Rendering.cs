@@ -105,10 +105,7 @@ namespace UnityEngine
     {
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
-
-        public Shader shader { get; }
     }
 
     public class Texture2D : Object
