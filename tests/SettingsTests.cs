@@ -73,8 +73,7 @@ public class SettingsTests : SceneTest
         Assert.Equal((1, "Low", 1), (dropdown.value, dropdown.captionText.text, QualitySettings.GetQualityLevel()));
     }
 
-    [Fact]
-    public void ResolutionSelectorSetsTheScreenAndRestoresTheChoice()
+    private static (Dropdown, Toggle) StartResolutionSelector()
     {
         Dropdown dropdown = MakeDropdown();
         Toggle fullscreen = Make<Toggle>();
@@ -84,6 +83,13 @@ public class SettingsTests : SceneTest
             s.fullscreenToggle = fullscreen;
         });
         Frames(1);
+        return (dropdown, fullscreen);
+    }
+
+    [Fact]
+    public void ResolutionSelectorSetsTheScreenAndRestoresTheChoice()
+    {
+        (Dropdown dropdown, Toggle fullscreen) = StartResolutionSelector();
         Assert.Equal(new[] { "1920x1080", "720x420", "1600x900", "1024x768", "800x600" }, dropdown.options.Select(o => o.text));
 
         dropdown.value = 3;
@@ -93,14 +99,7 @@ public class SettingsTests : SceneTest
         Assert.Equal((800, 600, true), (Screen.width, Screen.height, Screen.fullScreen));
 
         Host.Reset();
-        dropdown = MakeDropdown();
-        fullscreen = Make<Toggle>();
-        Build<ResolutionSelector>(s =>
-        {
-            s.resolutionDropdown = dropdown;
-            s.fullscreenToggle = fullscreen;
-        });
-        Frames(1);
+        (dropdown, fullscreen) = StartResolutionSelector();
         Assert.Equal((4, "800x600", true, true), (dropdown.value, dropdown.captionText.text, fullscreen.isOn, Screen.fullScreen));
     }
 }

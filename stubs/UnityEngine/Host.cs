@@ -1,6 +1,5 @@
 // Stand-in for the Unity player loop: the host (the example, the tests) steps frames and starts new runs.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -107,10 +106,7 @@ namespace UnityEngine
             target.destroyed = true;
         }
 
-        private static List<MonoBehaviour> Live()
-        {
-            return objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList();
-        }
+        private static MonoBehaviour[] Live() => Object.FindObjectsOfType<MonoBehaviour>();
 
         private static void Send(string message)
         {
