@@ -130,6 +130,8 @@ public class GlobalTextureManagerWithSlicing : MonoBehaviour
         foreach (var data in slicingMetadata)
         {
             Sprite slice = Sprite.Create(currentTexture, data.rect, data.pivot, 100);
+            if (slice == null)
+                continue;
             slice.name = data.name;
             sprites.Add(slice);
         }

@@ -182,7 +182,7 @@ public class ReceiveIMUValues : MonoBehaviour
             float.TryParse(values[4], out float z) &&
             IsValidQuaternion(w, x, y, z))
         {
-            quaternion = new Quaternion(w, y, x, z);
+            quaternion = new Quaternion(x, y, z, w);
             imageWRead.fillAmount = Mathf.Clamp01(w);
             imageXRead.fillAmount = Mathf.Clamp01(x);
             imageYRead.fillAmount = Mathf.Clamp01(y);

@@ -30,7 +30,7 @@ public class lookatCamer : MonoBehaviour
                     rotationSpeed * Time.deltaTime
                 );
 
-                triggerauto = false;
+                triggerauto = Quaternion.Angle(transform.rotation, targetRotation) > 0.1f;
             }
         }
     }

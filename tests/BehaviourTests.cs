@@ -191,12 +191,17 @@ public class BehaviourTests : SceneTest
         AssertRotation(Quaternion.Euler(0, 90, 0), look.transform.rotation);
         Frames(1, 0.1f);
         AssertRotation(Quaternion.Euler(0, 45, 0), look.transform.rotation);
-        Frames(5, 0.1f);
-        AssertRotation(Quaternion.Euler(0, 45, 0), look.transform.rotation);
+        Frames(15, 0.1f);
+        AssertRotation(Quaternion.identity, look.transform.rotation);
 
+        look.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Frames(1, 0.1f);
+        AssertRotation(Quaternion.Euler(0, 90, 0), look.transform.rotation);
         Input.keysDown.Add(KeyCode.T);
         Frames(1, 0.1f);
-        AssertRotation(Quaternion.Euler(0, 22.5f, 0), look.transform.rotation);
+        AssertRotation(Quaternion.Euler(0, 45, 0), look.transform.rotation);
+        Frames(15, 0.1f);
+        AssertRotation(Quaternion.identity, look.transform.rotation);
     }
 
     [Fact]

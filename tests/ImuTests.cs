@@ -19,7 +19,7 @@ public class ImuTests : SceneTest
     {
         PlayerPrefs.SetFloat("RotationOffsetY", 90f);
         ReceiveIMUValues imu = StartShoe("r/0.7071/0/0.7071/0\n");
-        Quaternion reading = new Quaternion(0.7071f, 0.7071f, 0f, 0f);
+        Quaternion reading = Quaternion.Euler(0, 90, 0);
 
         Frames(1, 1f / 60f);
         AssertRotation(Quaternion.Lerp(Quaternion.identity, reading, 0.25f), imu.transform.localRotation);

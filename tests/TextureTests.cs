@@ -11,13 +11,15 @@ using Object = UnityEngine.Object;
 
 public class TextureTests : SceneTest
 {
-    private static readonly Lazy<string> ArtworkPath = new Lazy<string>(() =>
+    private static readonly Lazy<string> ArtworkPath = new Lazy<string>(() => WriteImage("artwork.png", 3743, 2042));
+
+    private static string WriteImage(string name, int width, int height)
     {
-        string path = Path.Combine(DataPath, "artwork.png");
+        string path = Path.Combine(DataPath, name);
         using (FileStream stream = File.Create(path))
-            new ImageWriter().WritePng(new byte[3743 * 2042], 3743, 2042, ColorComponents.Grey, stream);
+            new ImageWriter().WritePng(new byte[width * height], width, height, ColorComponents.Grey, stream);
         return path;
-    });
+    }
 
     private static GlobalUISlicedSpriteUser MakeUser(string sliceName)
     {
@@ -64,6 +66,10 @@ public class TextureTests : SceneTest
         manager.UpdateTextureFromFile(notAnImage);
         Assert.Contains("Error: Failed to load updated texture.", console.ToString());
         Assert.True(manager.CurrentTexture == null && raised == null && cta.targetImage.sprite == null);
+
+        manager.UpdateTextureFromFile(WriteImage("small.png", 1300, 300));
+        Assert.Equal(new[] { "CTA" }, raised.Select(s => s.name));
+        Assert.Equal("CTA", cta.targetImage.sprite.name);
 
         manager.UpdateTextureFromFile(ArtworkPath.Value);
         string[] names = { "Title", "Rubber", "LightStrike", "Glass Fiber", "EngMesh", "Rubber Message", "LightStrike Message", "Glass Fiber Message", "EngMesh Message", "CTA", "CTA2" };
