@@ -83,26 +83,26 @@ public class ReceiveIMUValues : MonoBehaviour
             return;
         }
 
-        // Step 1: Get the camera's viewing direction
+        // Get the camera's viewing direction
         Vector3 cameraViewDir = -mainCamera.transform.right.normalized;  // Camera's left direction (horizontal view)
         Vector3 cameraUp = mainCamera.transform.up.normalized;  // Camera's up direction
 
-        // Step 2: Calculate the right direction based on the camera's up and view direction
+        // Calculate the right direction based on the camera's up and view direction
         Vector3 targetRightDir = Vector3.Cross(cameraViewDir, cameraUp).normalized;
 
-        // Step 3: Correct the cameraUp direction to be perpendicular to both cameraViewDir and targetRightDir
+        // Correct the cameraUp direction to be perpendicular to both cameraViewDir and targetRightDir
         cameraUp = Vector3.Cross(targetRightDir, cameraViewDir).normalized;
 
-        // Step 4: Align the Z-axis with cameraViewDir
+        // Align the Z-axis with cameraViewDir
         Quaternion targetRotation = Quaternion.LookRotation(cameraViewDir, targetRightDir);
 
-        // Step 5: Apply the rotation offset to the parent object
+        // Apply the rotation offset to the parent object
         Quaternion deltaRotation = targetRotation * Quaternion.Inverse(transform.localRotation);
 
         rotationOffset = deltaRotation.eulerAngles;
         transform.parent.localRotation = Quaternion.Euler(rotationOffset);
 
-        // Step 6: Update UI to reflect the change
+        // Update UI to reflect the change
         Vector3 offset = rotationOffset;
         SliderX.value = Mathf.DeltaAngle(0f, offset.x);
         SliderY.value = Mathf.DeltaAngle(0f, offset.y);
