@@ -21,7 +21,7 @@ public class DebugRaycast : MonoBehaviour
     {
         rayRenderers = new LineRenderer[3];
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < rayRenderers.Length; i++)
         {
             GameObject rayObj = new GameObject($"RayRenderer_{i}");
             rayObj.transform.SetParent(transform);
